@@ -65,6 +65,9 @@ public class Player : MonoBehaviour
 		// moves the runner.
 		if(GameMenu.Instance.state != Page.None)
 			return;
+		//Input //
+		if(!GameController.Instance.end)
+			PCInput();
         ControlAnimator();
 		ResizePlayerCollider();
 	}
@@ -177,31 +180,31 @@ public class Player : MonoBehaviour
 	/// </summary>
 	void OnEnable()
 	{
-		EasyGesture.onSwipe+=OnSwipe;
+		Gesture.Swipe+=OnSwipe;
 	}
 
 	void OnDisable()
 	{
-		EasyGesture.onSwipe-=OnSwipe;
+		Gesture.Swipe-=OnSwipe;
 	}
 
-	void OnSwipe(EasyGesture.Gesture type, float speed)
+	void OnSwipe(Gesture.SwipeDirection type)
 	{
 		// Swipes are ignored after the run ends or while a menu is open.
 		if(GameController.Instance.end || GameMenu.Instance.state != Page.None)
 			return;
 		switch(type)
 		{
-			case EasyGesture.Gesture.Down:
+			case Gesture.SwipeDirection.Down:
 			// Jump and slide exclude each other until the current one is cleared.
 			if(!jump && !sliding) //Cant jump or slide if character jumping or sliding
 				sliding = true;
 			break;
-			case EasyGesture.Gesture.Up:
+			case Gesture.SwipeDirection.Up:
 			if(!jump && !sliding) //Cant jump or slide if character jumping or sliding
 				jump = true;
 			break;
-			case EasyGesture.Gesture.Right:
+			case Gesture.SwipeDirection.Left:
 			// The lane index stays within 0 to tracks.Length minus 1.
 			if(trackID > 0)
 				{
@@ -209,7 +212,7 @@ public class Player : MonoBehaviour
 				trackID--;
 				}
 			break;
-			case EasyGesture.Gesture.Left:
+			case Gesture.SwipeDirection.Right:
 			if(trackID < tracks.Length - 1)
 				{
 			slideR = true;

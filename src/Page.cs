@@ -1,0 +1,8 @@
+/// <summary>
+/// The menu page that is open; None while the run is on.
+/// </summary>
+public enum Page
+{
+	None,
+	End,
+}
