@@ -45,6 +45,8 @@ public class GameController : MonoBehaviour {
 
 	public void End()
 	{
+		if(end)
+			return;
 		// The score is saved before end is set.
 		ApplyScore();
 		end = true;

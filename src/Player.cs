@@ -57,6 +57,7 @@ public class Player : MonoBehaviour
 		//Save original y size and center //
 		startHeight = chara.height;
 		startCenter = chara.center;
+		slideCenter = startCenter - Vector3.up * (startHeight - slidingHeight) * 0.5f;
 	}
 	
 	void Update () 

@@ -39,6 +39,7 @@ public class PlayerCamera : MonoBehaviour
 			pos -= currentRotation*Vector3.forward*distance;
 			pos.y = currentHeight;
 			transform.position = pos;
+			transform.LookAt(target);
 		}
 	}
 }

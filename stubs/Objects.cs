@@ -123,6 +123,13 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		// Turns to face the target, without roll.
+		public void LookAt(Transform target)
+		{
+			Vector3 d = target.position - position;
+			rotation = Quaternion.Euler((float)(-Math.Atan2(d.y, Math.Sqrt(d.x * d.x + d.z * d.z)) * 180 / Math.PI), (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI), 0);
+		}
 	}
 
 	public class Behaviour : Component

@@ -116,7 +116,9 @@ public class GameTests
 		Press("s");
 		Assert.True(anim.GetBool("slide"));
 		Assert.Equal(1f, chara.height);
-		Frames(60);
+		Frames(10);
+		Assert.Equal(1f, Pos.y, 3);
+		Frames(50);
 		Assert.Equal(2f, chara.height);
 		Assert.True(chaser.GetComponent<Animator>().GetBool("grounded"));
 	}
@@ -188,6 +190,11 @@ public class GameTests
 		Level.Frame();
 		Assert.True(chaser.GetComponent<Animator>().GetBool("hug"));
 		Assert.True(GameController.Instance.end);
+		// A coin taken while the chaser still holds on leaves the end score as it was.
+		Put("Coin", 2, 2);
+		Frames(200);
+		Assert.Equal("1", GameController.Instance.scoreText.text);
+		Assert.Equal("0", GameController.Instance.endScoreText.text);
 	}
 
 	[Fact]
@@ -302,6 +309,9 @@ public class GameTests
 		Assert.InRange(view.position.y, 6.01f, Pos.y + 4.5f);
 		Frames(100);
 		Assert.Equal(6f, view.position.y, 1);
+		player.transform.rotation = Quaternion.Euler(0, 90, 0);
+		Glide(150, () => { });
+		Assert.Equal(Pos.x - 15, view.position.x, 1);
 	}
 
 	[Fact]
@@ -343,10 +353,10 @@ public class GameTests
 		Frames(10);
 		Press("w");
 		Frames(5);
-		Assert.True(Pos.y < 1);
+		Assert.Equal(1f, Pos.y, 3);
 		Press("i");
 		Frames(5);
-		Assert.True(Pos.y < 1);
+		Assert.Equal(1f, Pos.y, 3);
 	}
 
 	[Fact]
