@@ -179,8 +179,8 @@ public class AIPlayer : MonoBehaviour
 	/// </summary>
 	int ReliableTrack(Transform[] tracks)
 	{
-		int b = 0;
-		float bd = 0;
+		int bestTrack = 0;
+		float bestDistance = 0;
 		for(int i = 0; i < tracks.Length; i++)
 		{
 			Vector3 sphereCenter = transform.position + chara.center + Vector3.up * -chara.height * 0.5F;
@@ -193,10 +193,10 @@ public class AIPlayer : MonoBehaviour
 				float dist = Vector3.Distance(transform.position, hit.collider.transform.position);
 				if(dist > 0)
 				{
-					if(dist > bd)
+					if(dist > bestDistance)
 					{
-						bd = dist;
-						b = i;
+						bestDistance = dist;
+						bestTrack = i;
 					}
 				}
 				else
@@ -209,7 +209,7 @@ public class AIPlayer : MonoBehaviour
 				return i; // If there is no obstacles
 			}
 		}
-		return b;
+		return bestTrack;
 	}
 
 	void ResizePlayerCollider()
