@@ -166,8 +166,8 @@ public class Player : MonoBehaviour
 			moveSpeed -= moveSpeed * 0.1f;
 			hit.collider.enabled = false;
 			hit.collider.gameObject.AddComponent<Rigidbody>();
-			Vector3 randomTorque = new Vector3(Random.Range(-10,10), 10, 50);
-			hit.collider.gameObject.GetComponent<Rigidbody>().AddForce(randomTorque, ForceMode.Impulse);
+			Vector3 randomForce = new Vector3(Random.Range(-10,10), 10, 50);
+			hit.collider.gameObject.GetComponent<Rigidbody>().AddForce(randomForce, ForceMode.Impulse);
 			hit.collider.gameObject.GetComponent<Rigidbody>().AddTorque(UnityEngine.Random.rotation.eulerAngles);
 		}
 		if(hit.gameObject.CompareTag("HardBorder"))
