@@ -56,7 +56,7 @@ public class CoinsGenerator : MonoBehaviour {
         pos.z = player.transform.position.z + spawnDistance;
         // A spot overlapping the mask within radius 1 gets no coin; the lane changes and the run
         // keeps its count.
-        if(Physics.OverlapSphere(pos, 1, (int)mask).Length > 0)
+        if(Physics.OverlapSphere(pos, 1, mask).Length > 0)
         {
             trackID = Random.Range(0, tracks.Length);
             return;
